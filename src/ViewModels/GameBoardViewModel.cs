@@ -385,8 +385,8 @@ namespace SudokuWin8.ViewModels
                 {
                     if (selectedCol != i)
                     {
-                        // The comparison is against CellValue of the other cells, not their
-                        // guesses, so two clashing guesses alone are not reported.
+                        // CellValue is a given's value or another cell's guess, so a guess is
+                        // reported when it clashes with either.
                         if (Solution[selectedRow, i].CellValue == cellToCheck.Guess)
                         {
                             foundConflicts = true;
@@ -583,6 +583,7 @@ namespace SudokuWin8.ViewModels
                                 
                     Solution[i, j].Guess = null;    
                     Solution[i, j].ConflictGuess = null;                
+                    Solution[i, j].Notes = null;
                     Solution[i, j].Button.Content = null;
                     Solution[i, j].Button.Background = this.DefaultCellColor;
                 }
