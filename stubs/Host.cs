@@ -68,6 +68,7 @@ namespace Windows.UI.Xaml
                     RunTimers(DateTime.UtcNow.AddSeconds(seconds));
                     break;
                 default:
+                    settingsCommands = openCommands;
                     Say("unknown action: " + action);
                     break;
             }

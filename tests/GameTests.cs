@@ -54,9 +54,9 @@ namespace SudokuWin8.Tests
 
         private void FillBoardWithElapsed(int seconds)
         {
+            ViewModel.Elapsed = TimeSpan.FromSeconds(seconds);
             foreach (SudokuCell cell in OpenCells)
             {
-                ViewModel.Elapsed = TimeSpan.FromSeconds(seconds);
                 Enter(cell, cell.Value);
             }
         }
