@@ -340,7 +340,7 @@ namespace SudokuWin8.ViewModels
             {
                 for(int j = 0; j < 9; j++)
                 {
-                    // Each guessed cell is tested against the fixed values of its row, column and
+                    // Each guessed cell is tested against the givens and guesses of its row, column and
                     // box. Cells without a guess never count as conflicting.
                     bool cellHasConflict = CheckForConflicts(i, j, Solution[i, j]);
                     if (cellHasConflict)
