@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -64,7 +65,7 @@ namespace Windows.UI.Xaml
                 case "settings":
                     settingsCommands = Window.Current.SettingsPane.Open();
                     break;
-                case "wait" when double.TryParse(argument, out seconds):
+                case "wait" when double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds):
                     RunTimers(DateTime.UtcNow.AddSeconds(seconds));
                     break;
                 default:
