@@ -1,5 +1,7 @@
 using SudokuWin8.Classes;
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SudokuWin8.Tests
@@ -36,7 +38,7 @@ namespace SudokuWin8.Tests
         }
 
         [Fact]
-        public void SolvePuzzleEndsSolved()
+        public void SolvePuzzleEndsSolvedOrStopsOnceAWrongGuessLeavesNoCellToFill()
         {
             SudokuCell[,] board = new SudokuGenerator().GenerateSudoku(true, SudokuSeed.EnumDifficulty.ExtraHard);
             var solver = new SudokuSolver(board);
@@ -46,6 +48,15 @@ namespace SudokuWin8.Tests
 
             Assert.True(solver.IsSolved());
             Assert.All(OpenCells(board), c => Assert.Equal(c.Value, c.Guess));
+
+            SudokuCell[,] guessed = new SudokuGenerator().GenerateSudoku(true, SudokuSeed.EnumDifficulty.Easy);
+            SudokuCell wrong = OpenCells(guessed)[0];
+            wrong.Guess = wrong.Value % 9 + 1;
+            var wrongSolver = new SudokuSolver(guessed);
+
+            Assert.True(Task.Run(wrongSolver.SolvePuzzle).Wait(TimeSpan.FromSeconds(10)));
+            Assert.All(OpenCells(guessed), c => Assert.NotNull(c.Guess));
+            Assert.False(wrongSolver.IsSolved());
         }
 
         [Fact]

@@ -22,13 +22,13 @@ namespace SudokuWin8.Classes
         }
 
         /// <summary>
-        /// Loops until IsSolved reports every CellValue equal to Value. Each MakePass fills at
-        /// least one cell while an empty, unfrozen cell remains, either by deduction or by copying
-        /// Value in the fallback.
+        /// Loops until IsSolved reports every CellValue equal to Value, or until no empty,
+        /// unfrozen cell remains, as when a wrong guess leaves a full grid unsolved. Each MakePass
+        /// fills at least one such cell, either by deduction or by copying Value in the fallback.
         /// </summary>
         public void SolvePuzzle()
         {
-            while (!IsSolved())
+            while (!IsSolved() && sudoku.Cast<SudokuCell>().Any(c => c.Guess == null && !c.IsFrozen))
             {
                 MakePass(false);
             }
