@@ -128,8 +128,7 @@ namespace SudokuWin8.Classes
                                 {
                                     // A zero count means no other open cell in this box can take
                                     // this digit, so it must go here.
-                                    int tmp = trySolveQuadrant(i, j, item);
-                                    if (tmp == 0)
+                                    if (trySolveQuadrant(i, j, item) == 0)
                                     {
                                         sudoku[i, j].Guess = item;
                                         Count++;
@@ -264,31 +263,31 @@ namespace SudokuWin8.Classes
                             if (sudoku[i, j].Guess == null)
                             {
                                 // search horizontally
-                                bool isGoodHoriz = false;
+                                bool foundInRow = false;
                                 for (int k = 0; k < 9; k++)
                                 {
                                     // The null test is redundant because a null CellValue already
                                     // compares unequal to choice under lifted int? equality.
                                     if (sudoku[i, k].CellValue == choice && sudoku[i, k].CellValue != null)
                                     {
-                                        isGoodHoriz = true;
+                                        foundInRow = true;
                                         break;
                                     }
                                 }
 
                                 // so far this one works, so search vertically
-                                if (isGoodHoriz == false)
+                                if (foundInRow == false)
                                 {
-                                    bool isGoodVert = false;
+                                    bool foundInColumn = false;
                                     for (int k = 0; k < 9; k++)
                                     {
                                         if (sudoku[k, j].CellValue == choice && sudoku[k, j].CellValue != null)
                                         {
-                                            isGoodVert = true;
+                                            foundInColumn = true;
                                         }
                                     }
 
-                                    if (isGoodVert == false)
+                                    if (foundInColumn == false)
                                     {
                                         Ret++;
                                     }
