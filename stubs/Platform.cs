@@ -218,6 +218,7 @@ namespace Windows.UI
     {
         public static Color Black { get { return Color.FromArgb(255, 0, 0, 0); } }
         public static Color LightGray { get { return Color.FromArgb(255, 211, 211, 211); } }
+        public static Color LightPink { get { return Color.FromArgb(255, 255, 182, 193); } }
         public static Color Red { get { return Color.FromArgb(255, 255, 0, 0); } }
         public static Color White { get { return Color.FromArgb(255, 255, 255, 255); } }
         public static Color Yellow { get { return Color.FromArgb(255, 255, 255, 0); } }

@@ -30,7 +30,7 @@ namespace SudokuWin8.ViewModels
 
         public Brush NotesCellColor = new SolidColorBrush(Colors.Yellow);
         public Brush FrozenCellColor = new SolidColorBrush(Colors.LightGray);
-        public Brush ConflictCellColor = new SolidColorBrush(ColorHelper.FromArgb(255, 255, 182, 193));
+        public Brush ConflictCellColor = new SolidColorBrush(Colors.LightPink);
         public Brush ErrorCellColor = new SolidColorBrush(Colors.Red);        
         public Brush DefaultCellColor = new SolidColorBrush(Colors.White);
 
